@@ -47,6 +47,22 @@ namespace zalnerix
 			} catch(Exception ex2){
 			}
 		}
+		public void ckuser(){
+			string pass=ConfigurationSettings.AppSettings["password"];
+			string user=ConfigurationSettings.AppSettings["user"];
+			System.Web.HttpCookie cookie=Request.Cookies["webspider"];
+			if(cookie==null||cookie.Values["pass"]!=pass||cookie.Values["username"]!=user)
+				Response.Redirect("login.aspx");
+		}
+		public string getaction(){
+			return Request["action"];
+		}
+		public string getid(){
+			return Request["id"];
+		}
+		public string getmode(){
+			return Request["mode"];
+		}
 		public void LoadPageData(Object src,CommandEventArgs e){
 			ListResult=list();
 			try{

@@ -160,15 +160,15 @@ namespace zalnerix
 
 		public void ckuser()
 		{
-			string str = System.Configuration.ConfigurationSettings.AppSettings["username"];
-			string username = System.Configuration.ConfigurationSettings.AppSettings["userpasd"]; 
-			if(Request.Cookies["mypassword"]==null)
+			string str = System.Configuration.ConfigurationSettings.AppSettings["password"];
+			string username = System.Configuration.ConfigurationSettings.AppSettings["user"]; 
+			if(Request.Cookies["webspider"]==null)
 			{
 				Response.Redirect( "login.aspx" );
 				return;
 			}
-			System.Web.HttpCookie cookie = Request.Cookies["mypassword"];
-			if(cookie.Values["passwd"].ToString() != str || cookie.Values["username"].ToString() != username)
+			System.Web.HttpCookie cookie = Request.Cookies["webspider"];
+			if(cookie.Values["pass"].ToString() != str || cookie.Values["username"].ToString() != username)
 			{
 				Response.Redirect( "login.aspx" );
 			}
