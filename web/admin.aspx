@@ -1,6 +1,6 @@
 <%@ Page Language="C#" Inherits="zalnerix.admin" %>
 <html><head><meta charset="utf-8"><title>ask admin</title></head><body>
-<form runat="server">
+<form runat="server" action="admin.aspx">
 pages <asp:Label id="lblPageCount" runat="server" />
 records <asp:Label id="lblRecordCount" runat="server" />
 page <asp:Label id="lblCurrentPage" runat="server" />
