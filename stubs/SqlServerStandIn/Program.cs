@@ -88,7 +88,6 @@ class Connection
                 }
             }
         }
-        catch (EndOfStreamException) { }
         catch (IOException) { }
         finally
         {
@@ -168,15 +167,15 @@ class Connection
         db.Open();
         db.CreateFunction("contains", (string column, string word) =>
             column != null && word != null && column.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0);
-        string[] v = db.ServerVersion.Split('.');
-        int version = int.Parse(v[0]) * 1000000 + int.Parse(v[1]) * 1000 + int.Parse(v[2]);
+        int[] v = Array.ConvertAll(db.ServerVersion.Split('.'), int.Parse);
+        int version = v[0] * 1000000 + v[1] * 1000 + v[2];
         db.CreateFunction("version", () => version);
 
         TokenWriter ack = new TokenWriter();
         ack.Byte(1);
         ack.Bytes(0x74, 0x00, 0x00, 0x04);
         ack.BVarChar("SQLite");
-        ack.Bytes((byte)int.Parse(v[0]), (byte)int.Parse(v[1]), 0, (byte)int.Parse(v[2]));
+        ack.Bytes((byte)v[0], (byte)v[1], 0, (byte)v[2]);
         w.Byte(0xAD);
         w.Token(ack);
         TokenWriter env = new TokenWriter();
