@@ -21,10 +21,11 @@ namespace zalnerix
             con.Open();
             SqlCommand cmd = new SqlCommand();
             cmd.Connection = con;
+            cmd.Parameters.AddWithValue("@nodeid", nodeid);
             string sql = "";
             if (this.getmode() != StringDecoder.DecodeString("", 518630931))
             {
-                sql = StringDecoder.DecodeString("", 1776608270) + nodeid;
+                sql = StringDecoder.DecodeString("", 1776608270) + "@nodeid";
                 cmd.CommandText = sql;
                 reader = cmd.ExecuteReader();
                 string state = "";
@@ -49,7 +50,7 @@ namespace zalnerix
                     this.ListResult = this.list();
                     return;
                 }
-                sql = StringDecoder.DecodeString("", 924637660) + nodeid;
+                sql = StringDecoder.DecodeString("", 924637660) + "@nodeid";
                 cmd.CommandText = sql;
                 cmd.ExecuteNonQuery();
             }
@@ -81,7 +82,7 @@ namespace zalnerix
                     + StringDecoder.DecodeString("", 1792525604) + field3
                     + StringDecoder.DecodeString("", 217086329) + field4
                     + StringDecoder.DecodeString("", 1379046096) + field1
-                    + StringDecoder.DecodeString("", 1482469873) + nodeid;
+                    + StringDecoder.DecodeString("", 1482469873) + "@nodeid";
                 cmd.CommandText = sql;
                 cmd.ExecuteNonQuery();
             }
