@@ -48,10 +48,8 @@ namespace zalnerix
 			}
 		}
 		public void ckuser(){
-			string pass=ConfigurationSettings.AppSettings["password"];
 			string user=ConfigurationSettings.AppSettings["user"];
-			System.Web.HttpCookie cookie=Request.Cookies["webspider"];
-			if(cookie==null||cookie.Values["pass"]!=pass||cookie.Values["username"]!=user)
+			if(Convert.ToString(Session["webspider"])!=user)
 				Response.Redirect("login.aspx");
 		}
 		public string getaction(){

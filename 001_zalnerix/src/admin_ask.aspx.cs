@@ -160,15 +160,13 @@ namespace zalnerix
 
 		public void ckuser()
 		{
-			string str = System.Configuration.ConfigurationSettings.AppSettings["password"];
 			string username = System.Configuration.ConfigurationSettings.AppSettings["user"]; 
-			if(Request.Cookies["webspider"]==null)
+			if(Session["webspider"]==null)
 			{
 				Response.Redirect( "login.aspx" );
 				return;
 			}
-			System.Web.HttpCookie cookie = Request.Cookies["webspider"];
-			if(cookie.Values["pass"].ToString() != str || cookie.Values["username"].ToString() != username)
+			if(Session["webspider"].ToString() != username)
 			{
 				Response.Redirect( "login.aspx" );
 			}

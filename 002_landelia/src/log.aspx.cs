@@ -17,9 +17,7 @@ string  pass;
  pass=System.Configuration.ConfigurationSettings.AppSettings["password"];  
   if(this.user.Text==user&&this.pass.Text==pass)
   {
-	 HttpCookie hk=new HttpCookie("webspider");hk.Values.Add("username",user);
-	hk.Values.Add("pass",pass);	  
-     Response.AppendCookie(hk);
+	 Session["webspider"]=user;
 	Response.Redirect("admin2.aspx");
 			  } 
 		}
