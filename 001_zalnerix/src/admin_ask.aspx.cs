@@ -106,7 +106,7 @@ namespace zalnerix
 				{
 					firstid=Convert.ToInt32(sdr[0])+PageSize;
 				}
-				rows=rows+"<tr id=row"+n+"><td height='35' align=center><input type=checkbox name=sel"+n+" id=sel"+n+" value='"+sdr[0]+"'></td><td height='35' >"+sdr[1]+"</td><td height='35' >"+sdr[4]+"</td><td height='35' >"+sdr[6]+"</td><td height='35' >"+sdr[5]+"</td><td height='35' >"+sdr[3]+"</td><td height='35' align=center><a href=?Name=cl&prid="+sdr[0]+"&PageIndex="+currentpage+"&last="+lastid+">hot</a>&nbsp;&nbsp;<a href=?he=search&keyword="+sdr[0]+"&PageIndex="+currentpage+"&last="+lastid+">修改</a></td></tr>";
+				rows=rows+"<tr id=row"+n+"><td height='35' align=center><input type=checkbox name=sel"+n+" id=sel"+n+" value='"+sdr[0]+"'></td><td height='35' >"+Server.HtmlEncode(sdr[1].ToString())+"</td><td height='35' >"+Server.HtmlEncode(sdr[4].ToString())+"</td><td height='35' >"+Server.HtmlEncode(sdr[6].ToString())+"</td><td height='35' >"+Server.HtmlEncode(sdr[5].ToString())+"</td><td height='35' >"+Server.HtmlEncode(sdr[3].ToString())+"</td><td height='35' align=center><a href=?Name=cl&prid="+sdr[0]+"&PageIndex="+currentpage+"&last="+lastid+">hot</a>&nbsp;&nbsp;<a href=?he=search&keyword="+sdr[0]+"&PageIndex="+currentpage+"&last="+lastid+">修改</a></td></tr>";
 				n++;
 				if(n==PageSize)
 				{
