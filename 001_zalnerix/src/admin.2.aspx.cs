@@ -103,14 +103,16 @@ namespace zalnerix
 						string t_checks="";
 						string t_checke="";
 						string connection=strconn;
-						SqlConnection connectionsc = new SqlConnection(connection);
+						int v;
+						using(SqlConnection connectionsc = new SqlConnection(connection)){
 						connectionsc.Open();
 						SqlCommand cmdsc = new SqlCommand();  
 						cmdsc.Connection = connectionsc;
 						cmdsc.CommandText = "select version()" ; 
 
-						int v = (int) cmdsc.ExecuteScalar();
+						v = (int) cmdsc.ExecuteScalar();
 						connectionsc.Close();
+						}
 
 						SqlConnection conn = new SqlConnection(connection);
 						conn.Open();

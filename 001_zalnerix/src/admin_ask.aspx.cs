@@ -139,6 +139,12 @@ namespace zalnerix
 				}
 			}
 		}
+
+		private void Page_Unload(object src, System.EventArgs e)
+		{
+			if(conn!=null)
+				conn.Close();
+		}
 		
 		public int CalculateRecord()
 		{		

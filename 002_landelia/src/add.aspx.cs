@@ -116,6 +116,11 @@ public void Page_Load(object src,EventArgs e)
 	 AddButton.Visible=false;
 	 TypeList.Visible=false;
 	}
+public void Page_Unload(object src,EventArgs e)
+	{
+	 if(conn!=null)
+	 conn.Close();
+	}
 public void add_action(object src,System.Web.UI.WebControls.CommandEventArgs e)
 	{
      string open;

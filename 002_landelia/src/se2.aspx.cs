@@ -379,6 +379,7 @@ public void getdatatable()
 		comm.CommandText=strs;
 		comm.ExecuteNonQuery();
 		}
+		conn.Close();
 	}
 		catch
 		{RelatedLabel.Text="错误";}
@@ -408,6 +409,8 @@ public void getdatatable()
 				}
 				str8=str8+"</tr>";
 				RelatedLabel.Text=str8;
+				dr.Close();
+				conn.Close();
 			}
 			catch
 			{

@@ -56,7 +56,7 @@ string sql="select *  from datatable  where id="+gettb()+" order by dt desc";
    
 	  }
 	  Reader.Close();
-	  
+	  conn.Close();
  }
 	public void Page_Load(object src,EventArgs e)
 	{
@@ -88,7 +88,7 @@ SourceUrl=Request.QueryString["url1"];
       CreatedAt=Reader["dt"].ToString();	  
 	  }
 	  Reader.Close();
-	  
+	  conn.Close();
 	
 		keyword=Request.QueryString["keyword"].ToString();
 
@@ -105,7 +105,6 @@ SourceUrl=Request.QueryString["url1"];
 				Title=Title.Replace(arr[i],"<font color=#e10900 style='BACKGROUND-COLOR: yellow' >"+arr[i]+"</font>");
 		}
 		
-		conn.Close();
    }
 		catch
 		{}
