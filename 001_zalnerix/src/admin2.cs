@@ -92,6 +92,7 @@ namespace zalnerix
 
         public void bt_tb_11(object src, CommandEventArgs e)
         {
+            SqlConnection connect = null;
             try
             {
                 string field1 = "";
@@ -100,7 +101,7 @@ namespace zalnerix
                 string field4 = "";
                 string field5 = "";
                 string strconnect = ConfigurationSettings.AppSettings["con"];
-                SqlConnection connect = new SqlConnection(strconnect);
+                connect = new SqlConnection(strconnect);
                 connect.Open();
                 SqlCommand command = new SqlCommand();
                 command.Connection = connect;
@@ -131,6 +132,7 @@ namespace zalnerix
             }
             catch (Exception ex)
             {
+                if (connect != null) connect.Close();
                 this.ErrorMessage = "批处理模板时发生错误。<br>" + ex.Message;
             }
             this.ListResult = this.list();
@@ -138,6 +140,7 @@ namespace zalnerix
 
         public void bt_tb_2(object src, CommandEventArgs e)
         {
+            SqlConnection conn = null;
             try
             {
                 string field1 = "";
@@ -146,7 +149,7 @@ namespace zalnerix
                 string field4 = "";
                 string field5 = "";
                 string source = ConfigurationSettings.AppSettings["con"];
-                SqlConnection conn = new SqlConnection(source);
+                conn = new SqlConnection(source);
                 conn.Open();
                 SqlCommand com = new SqlCommand();
                 com.Connection = conn;
@@ -204,6 +207,7 @@ namespace zalnerix
             }
             catch (Exception exception)
             {
+                if (conn != null) conn.Close();
                 this.ErrorMessage = "更改模板时发生错误。<br>" + exception.Message;
             }
             this.ListResult = this.list();
@@ -211,6 +215,7 @@ namespace zalnerix
 
         public void bt_tb_3(object src, CommandEventArgs e)
         {
+            SqlConnection connect = null;
             try
             {
                 string[] loader = this.CountBox.Text.Split(new char[] { '|' });
@@ -218,7 +223,7 @@ namespace zalnerix
                     + StringDecoder.DecodeString("", 694937476) + loader[1]
                     + StringDecoder.DecodeString("", 1713041349) + loader[3]
                     + StringDecoder.DecodeString("", 725309602);
-                SqlConnection connect = new SqlConnection(target);
+                connect = new SqlConnection(target);
                 connect.Open();
                 SqlCommand command = new SqlCommand();
                 string sql = StringDecoder.DecodeString("", 1118239294) + loader[2] + StringDecoder.DecodeString("", 445633064) + this.file.Text;
@@ -250,6 +255,7 @@ namespace zalnerix
             }
             catch (Exception exception)
             {
+                if (connect != null) connect.Close();
                 this.ErrorMessage = "更改模板时发生错误。<br>" + exception.Message;
             }
             this.ListResult = this.list();
