@@ -17,7 +17,6 @@ namespace landelia
 		private string[] constring,tb;
 		public string Message;
 		public DateTime StartedAt;
-		public string text2222;
 		public int TableCount;//共有多少个表
 		public string UrlCheck;
 		public string FilterWords;
@@ -60,7 +59,7 @@ namespace landelia
 			{
          if(Request.QueryString["a"]!=null)
 			{
-				return int.Parse(Request.QueryString["a"].ToString());
+				return int.Parse(Request.QueryString["a"]);
 			}
       return 0;
 			}
@@ -77,7 +76,7 @@ namespace landelia
 			{
          if(Request.QueryString["dr"]!=null)
 			{
-				return int.Parse(Request.QueryString["dr"].ToString());
+				return int.Parse(Request.QueryString["dr"]);
 			}
       return 1;
 			}
@@ -95,7 +94,7 @@ namespace landelia
 			{
 				if(Request.QueryString["p"]!=null)
 				{
-					return int.Parse(Request.QueryString["p"].ToString());
+					return int.Parse(Request.QueryString["p"]);
 				}
 				return 1;
 			}
@@ -113,7 +112,7 @@ namespace landelia
 			{
          if(Request.QueryString["server"]!=null)
 			{
-				return int.Parse(Request.QueryString["server"].ToString());
+				return int.Parse(Request.QueryString["server"]);
 			}
       return 0;
 			}
@@ -129,7 +128,7 @@ namespace landelia
 			{
 				if(Request.QueryString["page"]!=null)
 				{
-					return int.Parse(Request.QueryString["page"].ToString());
+					return int.Parse(Request.QueryString["page"]);
 				}
    return 1;
 			}
@@ -146,7 +145,7 @@ namespace landelia
 			{
 				if(Request.QueryString["offset"]!=null)
 				{
-					return int.Parse(Request.QueryString["offset"].ToString());
+					return int.Parse(Request.QueryString["offset"]);
 				}
 				return 0;
 			}
@@ -162,7 +161,7 @@ namespace landelia
 			{
 				if(Request.QueryString["ac"]!=null)
 				{
-					return int.Parse(Request.QueryString["ac"].ToString());
+					return int.Parse(Request.QueryString["ac"]);
 				}
 				return 1;
 			}
@@ -191,7 +190,6 @@ namespace landelia
 			{
 				if(arr[i]!="")
 				{str=str+" contains(con,@k"+i+") "+this.Operator;}
-				;
 			}
 			return str+" contains(con,@k"+(arr.Length-1)+") order by pr,dt desc";
       
@@ -205,7 +203,6 @@ namespace landelia
 			{
 				if(arr[i]!="")
 				{str=str+" contains(con,@k"+i+") "+this.Operator;}
-				;
 			}
 			return str+" contains(con,@k"+(arr.Length-1)+") ";
       
@@ -286,10 +283,8 @@ public void getdatatable()
 	   string sql="select count(*)as ct from datatable where isa='a'";
 	  comm.CommandText=sql;
       SqlDataReader dr = comm.ExecuteReader();
-      string str1=null;
       while(dr.Read())
-      {str1=dr["ct"].ToString();
-	  TableCount=int.Parse(str1);    }
+      {TableCount=int.Parse(dr["ct"].ToString());    }
 	  dr.Close();
 	  if(TableCount==0)
 	  {    conn.Close();
@@ -339,9 +334,8 @@ public void getdatatable()
 
 			
 			keyword=Request.QueryString["keyword"];
-			char[] sp1,sp2;
-			sp2=new char[1]{' '};
-			sp1=sp2;
+			char[] sp1;
+			sp1=new char[1]{' '};
 			FilterTerms=FilterWords.Split(sp1);
 			for(int i=0;i<FilterTerms.Length-1;i++)
 			{
@@ -363,10 +357,9 @@ public void getdatatable()
 		{try{
 		
 		conn=start();
-		string text2222=keyword;
 		string sql="select count(*) as id from text where text=@text";
 		SqlCommand	comm = new SqlCommand(sql,conn);
-		comm.Parameters.Add(new SqlParameter("@text",text2222));
+		comm.Parameters.Add(new SqlParameter("@text",keyword));
 		SqlDataReader dr=comm.ExecuteReader();
 		string chk="";
 		while(dr.Read())
@@ -389,26 +382,26 @@ public void getdatatable()
 		{
 			
 			try{
-				string str8="";int i4=0;
+				string related="";int shown=0;
 				conn=start();
 				string sql="select * from text ";
 				SqlCommand	comm = new SqlCommand(sql,conn);
 				SqlDataReader dr=comm.ExecuteReader();
-				while(dr.Read()&&i4<=9)
+				while(dr.Read()&&shown<=9)
 				{if(CalculateMatchPercent(keyword,dr["text"].ToString())<=50)
 				{}
 				else
 				{
 				
 				string text=dr["text"].ToString();
-				str8=str8+"<td class='f10'><a href=\""+Server.HtmlEncode("se.aspx?a=1&keyword="+Server.UrlEncode(text))+"\">"+Server.HtmlEncode(text)+"</a></td>";
-				i4++;
-				if(i4%5==0)
-					str8=str8+"</tr><tr>";
+				related=related+"<td class='f10'><a href=\""+Server.HtmlEncode("se.aspx?a=1&keyword="+Server.UrlEncode(text))+"\">"+Server.HtmlEncode(text)+"</a></td>";
+				shown++;
+				if(shown%5==0)
+					related=related+"</tr><tr>";
 				}
 				}
-				str8=str8+"</tr>";
-				RelatedLabel.Text=str8;
+				related=related+"</tr>";
+				RelatedLabel.Text=related;
 				dr.Close();
 				conn.Close();
 			}
@@ -428,76 +421,75 @@ public void getdatatable()
 			
 			
 			int ct=0;
-			int ss=getcrserver();
+			int tableIndex=getcrserver();
 			int offset=getoffset();
 			
-			int iss=0;
+			int fromFirstPage=0;
 
 			int pg=getcrpage();
 			int i=0;
 			getdatatable();//取得datatable数据
-			string lk="se.aspx?page="+pg+"&server="+ss+"&offset="+offset+"&keyword="+Server.UrlEncode(keyword)+"&p="+PageMultiplier+"&opor="+Server.UrlEncode(OperatorParam);
+			string lk="se.aspx?page="+pg+"&server="+tableIndex+"&offset="+offset+"&keyword="+Server.UrlEncode(keyword)+"&p="+PageMultiplier+"&opor="+Server.UrlEncode(OperatorParam);
 			while(ct<10)
 			{
 				
-				int int99=10-ct;
-				PageRows =CreateSource(constring[ss],tb[ss],pg,int99,offset);
+				int needed=10-ct;
+				PageRows =CreateSource(constring[tableIndex],tb[tableIndex],pg,needed,offset);
 					for(int i1=0;i1<PageRows.Rows.Count;i1++)
 					{
 						Results[i,0]=PageRows.Rows[i1]["con"].ToString();
 						Results[i,1]=PageRows.Rows[i1]["tit"].ToString();
 						Results[i,2]=PageRows.Rows[i1]["url"].ToString();
 						Results[i,3]=PageRows.Rows[i1]["dt"].ToString();
-						Results[i,4]=tbid[ss];
+						Results[i,4]=tbid[tableIndex];
 						Results[i,5]=PageRows.Rows[i1]["id"].ToString();
 						i++;
 					}
-					int yy=PageRows.Rows.Count;
-					ct=ct+yy;
+					ct=ct+PageRows.Rows.Count;
 				
 			
 				
 				if(ct<10)
-				{pg=1;iss=1;}
+				{pg=1;fromFirstPage=1;}
 				switch(offset)
 				{
 				case 0:
-					offset=int99;
+					offset=needed;
 					break;
 				case 10:
-					offset=int99;
+					offset=needed;
 					break;
 				default:
-					if(iss==1)
-						offset=int99;
+					if(fromFirstPage==1)
+						offset=needed;
 					break;
 				}
-				ss++;
+				tableIndex++;
 			
-				if(ss>constring.Length-1)
+				if(tableIndex>constring.Length-1)
 				{break;}
 			}
-			if(iss==0)
+			if(fromFirstPage==0)
 			{
-				string sss;
-				sss="se.aspx?page="+(getcrpage()+1)+"&server="+(ss-1)+"&offset="+offset+"&keyword="+Server.UrlEncode(keyword)+"&p="+(PageMultiplier+1)+"&opor="+Server.UrlEncode(OperatorParam);
+				string nextPage;
+				nextPage="se.aspx?page="+(getcrpage()+1)+"&server="+(tableIndex-1)+"&offset="+offset+"&keyword="+Server.UrlEncode(keyword)+"&p="+(PageMultiplier+1)+"&opor="+Server.UrlEncode(OperatorParam);
 				
-			NextPageLabel.Text="<a href=\""+Server.HtmlEncode(sss)+"\">下一页</a>";
+			NextPageLabel.Text="<a href=\""+Server.HtmlEncode(nextPage)+"\">下一页</a>";
 			}
 			else
 			{
-				string sss;
-				sss="se.aspx?page=1&server="+(ss-1)+"&offset="+offset+"&keyword="+Server.UrlEncode(keyword)+"&p="+(PageMultiplier+1)+"&opor="+Server.UrlEncode(OperatorParam);
+				string nextPage;
+				nextPage="se.aspx?page=1&server="+(tableIndex-1)+"&offset="+offset+"&keyword="+Server.UrlEncode(keyword)+"&p="+(PageMultiplier+1)+"&opor="+Server.UrlEncode(OperatorParam);
 				
-				NextPageLabel.Text="<a href=\""+Server.HtmlEncode(sss)+"\">下一页</a>";
+				NextPageLabel.Text="<a href=\""+Server.HtmlEncode(nextPage)+"\">下一页</a>";
 			}
 		
-			 string lb5="";
+			 string links="";
 			try
 			{
-		lb5=Session["lk"].ToString();
-			if(lb5.IndexOf(Server.HtmlEncode(lk))==-1)
-		Session["lk"]=lb5+"&nbsp;<a href=\""+Server.HtmlEncode(lk)+"\">"+PageMultiplier+"</a>&nbsp;";
+		links=Session["lk"].ToString();
+			if(links.IndexOf(Server.HtmlEncode(lk))==-1)
+		Session["lk"]=links+"&nbsp;<a href=\""+Server.HtmlEncode(lk)+"\">"+PageMultiplier+"</a>&nbsp;";
 			
 				SessionLinksLabel.Text=Session["lk"].ToString();
 			}
@@ -517,17 +509,13 @@ public static int CalculateMatchPercent(String x,String y)
 			x=x.Replace(" ","");
 			y=y.Replace(" ","");
 			
-			int intx=x.Length;
-			
-			
-			int allcount=EnumerateAndDisplay(x,y);
-			return allcount*100/(intx);
+			return CountSharedChars(x,y)*100/x.Length;
 
 		}
-		private static int EnumerateAndDisplay( String Operand,String y)
+		private static int CountSharedChars(String x,String y)
 		{
 			System.Collections.IEnumerator ie;
-			 ie = Operand.GetEnumerator();
+			 ie = x.GetEnumerator();
 			int i=0;int ct=0;
 			while(ie.MoveNext())
 			{i++;
