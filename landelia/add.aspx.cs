@@ -42,10 +42,9 @@ public DateTime StartedAt;
 		 dr1.Close();
 		 
      displaystr=displaystr.Trim();
-	char[] sp1,sp2;
+	char[] sp1;
 	string[] arr;
-	sp2=new char[1]{' '};
-	sp1=sp2;
+	sp1=new char[1]{' '};
      arr=displaystr.Split(sp1);
 	 if(arr.Length==0)
 	 {
@@ -135,9 +134,9 @@ public void add_action(object src,System.Web.UI.WebControls.CommandEventArgs e)
 		return;
 			}
      StatusLabel.Text="正在操作";
-	 string url1,tid1,strsql;
-     url1=url.Text.ToString(); 
-     tid1=TypeList.SelectedValue.ToString();
+	 string url1,le1,strsql;
+     url1=url.Text; 
+     le1=TypeList.SelectedValue;
 	 
       SqlCommand comm;
 	try
@@ -149,7 +148,7 @@ public void add_action(object src,System.Web.UI.WebControls.CommandEventArgs e)
 	   StatusLabel.Text="出错,请稍后再进行。";
 	   conn.Close();return;
    }
-		string mnl=GetLeastCoveredTaskId();
+		string tid1=GetLeastCoveredTaskId();
 	  
 	  comm = new SqlCommand();
 	  comm.Connection=conn;
@@ -168,13 +167,13 @@ public void add_action(object src,System.Web.UI.WebControls.CommandEventArgs e)
 		  return;
 	  }
    
-      strsql="insert into list (url,tid,le) values(@url,"+mnl+",@le)";
+      strsql="insert into list (url,tid,le) values(@url,"+tid1+",@le)";
       comm.CommandText=strsql;
-      comm.Parameters.Add(new SqlParameter("@le",tid1));
+      comm.Parameters.Add(new SqlParameter("@le",le1));
       comm.ExecuteNonQuery();
 	url.Enabled=false;
 	AddButton.Enabled=false;
-	 StatusLabel.Text="您的网站已添加入本程序的搜索序列。<br>本程序为自动化搜索程序，不能保证您的网站能被正确收录，程序将按照收录标准在一定时间内进行搜索。("+mnl+")";
+	 StatusLabel.Text="您的网站已添加入本程序的搜索序列。<br>本程序为自动化搜索程序，不能保证您的网站能被正确收录，程序将按照收录标准在一定时间内进行搜索。("+tid1+")";
 	conn.Close();
 	addcookies();
 }

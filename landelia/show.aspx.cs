@@ -23,7 +23,7 @@ public string constring;
 		try
 		{
 		if(Request.QueryString["tb"]!=null)
-		{   return int.Parse(Request.QueryString["tb"].ToString());
+		{   return int.Parse(Request.QueryString["tb"]);
 			
 		}
 		return 1;
@@ -90,14 +90,13 @@ SourceUrl=Request.QueryString["url1"];
 	  Reader.Close();
 	  conn.Close();
 	
-		keyword=Request.QueryString["keyword"].ToString();
+		keyword=Request.QueryString["keyword"];
 
 		string [] arr;
 
 	
-		char[] sp1,sp2;
-		sp2=new char[1]{' '};
-		sp1=sp2;
+		char[] sp1;
+		sp1=new char[1]{' '};
 		arr=keyword.Split(sp1);
 		for(int i=0;i<arr.Length;i++)
 		{
