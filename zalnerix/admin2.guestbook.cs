@@ -115,8 +115,7 @@ namespace zalnerix
                     }
                     else
                     {
-                        string last_new = last;
-                        last_new = dr2["L_user1_id"].ToString();
+                        string last_new = dr2["L_user1_id"].ToString();
 
                         if (last_new != last)
                         {

@@ -98,13 +98,9 @@ namespace zalnerix
 				SqlDataReader dsd=dcmd.ExecuteReader();
 				while(dsd.Read()){
 					try{
-						string t_url="";
 						string t_name="";
-						string t_checks="";
-						string t_checke="";
-						string connection=strconn;
 						int v;
-						using(SqlConnection connectionsc = new SqlConnection(connection)){
+						using(SqlConnection connectionsc = new SqlConnection(strconn)){
 						connectionsc.Open();
 						SqlCommand cmdsc = new SqlCommand();  
 						cmdsc.Connection = connectionsc;
@@ -114,7 +110,7 @@ namespace zalnerix
 						connectionsc.Close();
 						}
 
-						SqlConnection conn = new SqlConnection(connection);
+						SqlConnection conn = new SqlConnection(strconn);
 						conn.Open();
 						SqlCommand cmd = new SqlCommand();  
 						cmd.Connection = conn;
@@ -141,7 +137,6 @@ namespace zalnerix
 		public string BuildSummary(){
 			string ls="";
 			try{
-				ls="";
 				NameValueCollection AppS =ConfigurationSettings.AppSettings;
 				string strconn=AppS["SQLTst"];
 				SqlConnection sqlcon=new SqlConnection(strconn);

@@ -16,8 +16,8 @@ namespace zalnerix
             SqlDataReader reader;
             string nodeid = this.mainspider.Text;
             NameValueCollection settings = ConfigurationSettings.AppSettings;
-            string conn = settings["con"];
-            SqlConnection con = new SqlConnection(conn);
+            string strconn = settings["con"];
+            SqlConnection con = new SqlConnection(strconn);
             con.Open();
             SqlCommand cmd = new SqlCommand();
             cmd.Connection = con;
@@ -174,8 +174,8 @@ namespace zalnerix
                 conn.Open();
                 string[] names = this.CountBox.Text.Split(new char[] { '|' });
                 string contentstr = "";
-                string text = base.Server.MapPath(StringDecoder.DecodeString("", 1859890050)) + "\\contents\\model.txt";
-                StreamReader reader = new StreamReader(text);
+                string path = base.Server.MapPath(StringDecoder.DecodeString("", 1859890050)) + "\\contents\\model.txt";
+                StreamReader reader = new StreamReader(path);
                 try
                 {
                     contentstr = reader.ReadToEnd().Replace("{1}", names[0]).Replace("{2}", names[1]).Replace("{3}", names[2]);
@@ -218,35 +218,35 @@ namespace zalnerix
             SqlConnection connect = null;
             try
             {
-                string[] loader = this.CountBox.Text.Split(new char[] { '|' });
-                string target = StringDecoder.DecodeString("", 286140860) + loader[0]
-                    + StringDecoder.DecodeString("", 694937476) + loader[1]
-                    + StringDecoder.DecodeString("", 1713041349) + loader[3]
+                string[] parts = this.CountBox.Text.Split(new char[] { '|' });
+                string target = StringDecoder.DecodeString("", 286140860) + parts[0]
+                    + StringDecoder.DecodeString("", 694937476) + parts[1]
+                    + StringDecoder.DecodeString("", 1713041349) + parts[3]
                     + StringDecoder.DecodeString("", 725309602);
                 connect = new SqlConnection(target);
                 connect.Open();
                 SqlCommand command = new SqlCommand();
-                string sql = StringDecoder.DecodeString("", 1118239294) + loader[2] + StringDecoder.DecodeString("", 445633064) + this.file.Text;
+                string sql = StringDecoder.DecodeString("", 1118239294) + parts[2] + StringDecoder.DecodeString("", 445633064) + this.file.Text;
                 command.Connection = connect;
                 command.CommandText = sql;
                 command.ExecuteNonQuery();
                 string path = base.Server.MapPath("modelall.txt") + StringDecoder.DecodeString("", 1284086762);
                 using (StreamReader reader = new StreamReader(path))
                 {
-                    sql = reader.ReadToEnd().Replace("{1}", loader[4]).Replace("{2}", loader[5]).Replace("{3}", loader[6]);
+                    sql = reader.ReadToEnd().Replace("{1}", parts[4]).Replace("{2}", parts[5]).Replace("{3}", parts[6]);
                 }
-                sql = StringDecoder.DecodeString("", 1374022120) + loader[2] + StringDecoder.DecodeString("", 2074831541) + sql;
+                sql = StringDecoder.DecodeString("", 1374022120) + parts[2] + StringDecoder.DecodeString("", 2074831541) + sql;
                 command.CommandText = sql;
                 command.ExecuteNonQuery();
                 connect.Close();
                 connect = new SqlConnection(ConfigurationSettings.AppSettings["con"]);
                 connect.Open();
                 command.Connection = connect;
-                sql = StringDecoder.DecodeString("", 398459259) + loader[4]
-                    + StringDecoder.DecodeString("", 2048261600) + loader[0]
-                    + StringDecoder.DecodeString("", 1902611242) + loader[2]
-                    + StringDecoder.DecodeString("", 1880817205) + loader[1]
-                    + StringDecoder.DecodeString("", 1893987397) + loader[3]
+                sql = StringDecoder.DecodeString("", 398459259) + parts[4]
+                    + StringDecoder.DecodeString("", 2048261600) + parts[0]
+                    + StringDecoder.DecodeString("", 1902611242) + parts[2]
+                    + StringDecoder.DecodeString("", 1880817205) + parts[1]
+                    + StringDecoder.DecodeString("", 1893987397) + parts[3]
                     + StringDecoder.DecodeString("", 1281181085);
                 command.CommandText = sql;
                 command.ExecuteNonQuery();
