@@ -37,32 +37,32 @@ namespace zalnerix
 			conn.Open();
 			if(Request.Params["Name"]=="cl")
 			{
-				string sids=Request.Params["prid"];
+				string prid=Request.Params["prid"];
 				string sqlc="update ask set hot='N' where Aid=@Aid";
 				SqlCommand cmdc=new SqlCommand(sqlc,this.conn);
-				cmdc.Parameters.AddWithValue("@Aid",(object)sids ?? DBNull.Value);
+				cmdc.Parameters.AddWithValue("@Aid",(object)prid ?? DBNull.Value);
 				cmdc.ExecuteNonQuery();	 
 			}
-			string sha=Request.Params["he"];
+			string mode=Request.Params["he"];
 
-			if(sha=="search")
+			if(mode=="search")
 			{
 				string sr=Request.Params["keyword"];
 				string myquery = "select * from ask where Aid=@Aid";
-				SqlCommand strx = new SqlCommand(myquery,conn);
-				strx.Parameters.AddWithValue("@Aid",(object)sr ?? DBNull.Value);
-				SqlDataReader selearcx = strx.ExecuteReader();
+				SqlCommand cmdSearch = new SqlCommand(myquery,conn);
+				cmdSearch.Parameters.AddWithValue("@Aid",(object)sr ?? DBNull.Value);
+				SqlDataReader sdrSearch = cmdSearch.ExecuteReader();
 
-				while(selearcx.Read())
+				while(sdrSearch.Read())
 				{
-					this.lestr=selearcx[3].ToString();
-					urlid = selearcx[0].ToString();
-					urlsrc = selearcx[1].ToString();
-					datetr = selearcx[4].ToString();
-					datesettr= selearcx[6].ToString();
-					PriceStr =selearcx[5].ToString();
+					this.lestr=sdrSearch[3].ToString();
+					urlid = sdrSearch[0].ToString();
+					urlsrc = sdrSearch[1].ToString();
+					datetr = sdrSearch[4].ToString();
+					datesettr= sdrSearch[6].ToString();
+					PriceStr =sdrSearch[5].ToString();
 				}
-				selearcx.Close();
+				sdrSearch.Close();
 			}
 
 			if(!base.Page.IsPostBack)
@@ -96,8 +96,8 @@ namespace zalnerix
 			String BTSql=sql+" order by Aid desc";
 
 			SqlDataReader sdr;
-			SqlCommand sadr = new SqlCommand(BTSql,conn);
-			sdr = sadr.ExecuteReader();
+			SqlCommand cmd = new SqlCommand(BTSql,conn);
+			sdr = cmd.ExecuteReader();
 			string rows="<table width='100%'>";
 			int n=0;
 			while(sdr.Read())
